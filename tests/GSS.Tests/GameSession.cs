@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Threading;
+using System.Xml.Serialization;
 using GSS;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -21,6 +23,10 @@ namespace GSS.Tests
     sealed class GameSession : GameComponent
     {
         static readonly BlockingCollection<Action> gameThreadWork = new BlockingCollection<Action>();
+
+        // A finished game's window is kept from the finalizer, which would crash the next game
+        // natively; its graphics device is disposed to free the memory.
+        static readonly List<GameWindow> finishedWindows = new List<GameWindow>();
 
         static GameSession()
         {
@@ -74,6 +80,9 @@ namespace GSS.Tests
                     game.Components.Add(session);
                     started.Set();
                     game.Run();
+                    game.Content.Unload();
+                    game.GraphicsDevice.Dispose();
+                    finishedWindows.Add(game.Window);
                 }
                 catch (Exception e)
                 {
@@ -119,6 +128,30 @@ namespace GSS.Tests
             return folder;
         }
 
+        /// <summary>A new save folder holding the given data as the game's save file.</summary>
+        public static string WriteSave(StoreData data)
+        {
+            string folder = NewSaveFolder();
+            Directory.CreateDirectory(Path.Combine(folder, StoreData.containerName));
+            using (FileStream stream = File.Create(Path.Combine(folder, StoreData.containerName, StoreData.fileName)))
+                new XmlSerializer(typeof(StoreData)).Serialize(stream, data);
+            return folder;
+        }
+
+        /// <summary>A save with the title-safe screen done, so Start opens the main menu.</summary>
+        public static StoreData SetUpSave()
+        {
+            StoreData data = new StoreData();
+            data.titleSafeSet = true;
+            return data;
+        }
+
+        public StoreData ReadSave()
+        {
+            using (FileStream stream = File.OpenRead(SaveFile))
+                return (StoreData)new XmlSerializer(typeof(StoreData)).Deserialize(stream);
+        }
+
         public override void Update(GameTime gameTime)
         {
             if (scriptDone)
@@ -158,7 +191,7 @@ namespace GSS.Tests
         {
             for (int i = 0; !condition(); i++)
             {
-                if (ended || i >= maxFrames)
+                if (ended && i > 0 || i >= maxFrames)
                     throw new Exception("Waited in vain for " + what + "; state " + State);
                 Frame();
             }
