@@ -9,6 +9,7 @@ using GSS;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -25,7 +26,7 @@ namespace GSS.Tests
         static readonly BlockingCollection<Action> gameThreadWork = new BlockingCollection<Action>();
 
         // A finished game's window is kept from the finalizer, which would crash the next game
-        // natively; its graphics device is disposed to free the memory.
+        // natively; its song is stopped and its graphics device disposed to free the memory.
         static readonly List<GameWindow> finishedWindows = new List<GameWindow>();
 
         static GameSession()
@@ -80,6 +81,7 @@ namespace GSS.Tests
                     game.Components.Add(session);
                     started.Set();
                     game.Run();
+                    MediaPlayer.Stop();
                     game.Content.Unload();
                     game.GraphicsDevice.Dispose();
                     finishedWindows.Add(game.Window);
