@@ -155,9 +155,8 @@ namespace GSS
                     {
                         if (enemyShot.PerPixel(player.shieldSprite.spriteTransform, player.shieldSprite.spriteWidth, player.shieldSprite.spriteHeight, player.shieldSprite.colourData, player.shieldSprite._transformRectangle))
                         {
-                            // Blocking a shot shows +5 but adds nothing to playerScore, unlike
-                            // shooting it down.
                             points.newPoints(enemyShot._position, "+5", 1);
+                            this.player.playerScore += 5;
 
                             //move it off screen and set its speed to be high, it will get removed
                             enemyShot._position = offScreen;
@@ -182,6 +181,7 @@ namespace GSS
                         {
                             explosions.newExplosion(this.enemies.enemyRockets.bullets[i]._position, 0.8f, 1);
                             points.newPoints(this.enemies.enemyRockets.bullets[i]._position, "+5", 1);
+                            this.player.playerScore += 5;
                             Sound.playExplosion();
                             //remove the rocket
                             this.enemies.enemyRockets.bullets.RemoveAt(i);

@@ -342,9 +342,7 @@ namespace GSS
                 }
             }
 
-            // The last enemy in the list is never updated, fires no shots and is never removed by
-            // this loop.
-            for (int i = 0; i < enemies.Count - 1; i++)
+            for (int i = 0; i < enemies.Count; i++)
             {
                 enemies[i].Update(gameTime);
 
@@ -423,9 +421,11 @@ namespace GSS
                         }
                     }
 
-                    // After removal, index i refers to the next enemy, which is read below without
-                    // being updated this frame, and shotTimer is not shortened.
+                    // The next enemy slides into index i, so the loop steps back to update it this
+                    // frame; shotTimer is not shortened.
                     enemies.RemoveAt(i);
+                    i--;
+                    continue;
                 }
 
                 //Boss position, used for even more enemy spawn

@@ -655,6 +655,7 @@ namespace GSS
                                     else
                                     {
                                         StoreData.SaveData(data, saveDevice);
+                                        player.data = data;
                                         gameState = GameStates.TitleSafe;
                                     }
                                 }

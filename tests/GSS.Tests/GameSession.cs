@@ -42,6 +42,7 @@ namespace GSS.Tests
 
         readonly SemaphoreSlim toGame = new SemaphoreSlim(0), toScript = new SemaphoreSlim(0);
         volatile bool scriptDone, ended;
+        Action onGameThread;
         Exception failure;
 
         public Game1 Game1 { get; private set; }
@@ -107,7 +108,7 @@ namespace GSS.Tests
             started.Wait();
             try
             {
-                session.Frame();
+                session.waitForGame();
                 script(session);
             }
             finally
@@ -163,6 +164,22 @@ namespace GSS.Tests
             }
             toScript.Release();
             toGame.Wait();
+            if (onGameThread != null)
+            {
+                Action action = onGameThread;
+                onGameThread = null;
+                action();
+            }
+        }
+
+        /// <summary>
+        /// Runs an action on the game's thread before its next Update: what touches graphics
+        /// (a new sprite reads its texture) must not run on the script's thread.
+        /// </summary>
+        public void OnGameThread(Action action)
+        {
+            onGameThread = action;
+            Frame();
         }
 
         /// <summary>True once the game has stopped running (it exited or failed).</summary>
@@ -177,6 +194,11 @@ namespace GSS.Tests
             if (ended)
                 return;
             toGame.Release();
+            waitForGame();
+        }
+
+        void waitForGame()
+        {
             if (!toScript.Wait(TimeSpan.FromSeconds(30)))
                 throw new TimeoutException("The game stopped answering");
             if (failure != null)
