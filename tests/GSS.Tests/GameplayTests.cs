@@ -70,9 +70,11 @@ namespace GSS.Tests
 
                 s.WaitUntil(() => enemies(s).enemies.Count > 0, 3000, "an enemy");
                 Enemy enemy = enemies(s).enemies[0];
-                float distance = Vector2.Distance(enemy.enemySprite._position, p.playerSprite._position);
+                Vector2 from = enemy.enemySprite._position;
                 s.Frames(10);
-                Assert.True(Vector2.Distance(enemy.enemySprite._position, p.playerSprite._position) < distance - 10);
+                Vector2 moved = enemy.enemySprite._position - from;
+                Assert.True(moved.Length() > 10);
+                Assert.True(Vector2.Dot(Vector2.Normalize(moved), Vector2.Normalize(p.playerSprite._position - from)) > 0.9f);
 
                 // From level 3 enemies fire back once their cooldown is through.
                 p.level = 3;
