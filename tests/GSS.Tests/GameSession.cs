@@ -149,6 +149,24 @@ namespace GSS.Tests
             return data;
         }
 
+        /// <summary>A save of a player who has played before, so Play starts a game.</summary>
+        public static StoreData PlayedBefore()
+        {
+            StoreData data = SetUpSave();
+            data.firstPlay = false;
+            return data;
+        }
+
+        /// <summary>From the Start screen into a game.</summary>
+        public void StartPlaying()
+        {
+            Press(PadButton.Start);
+            WaitForState("MainMenu");
+            Press(PadButton.A);
+            WaitForState("Playing");
+            Frame();
+        }
+
         public StoreData ReadSave()
         {
             using (FileStream stream = File.OpenRead(SaveFile))

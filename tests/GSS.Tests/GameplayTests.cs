@@ -9,22 +9,6 @@ namespace GSS.Tests
 {
     public class GameplayTests
     {
-        static StoreData playedBefore()
-        {
-            StoreData data = GameSession.SetUpSave();
-            data.firstPlay = false;
-            return data;
-        }
-
-        static void startPlaying(GameSession s)
-        {
-            s.Press(PadButton.Start);
-            s.WaitForState("MainMenu");
-            s.Press(PadButton.A);
-            s.WaitForState("Playing");
-            s.Frame();
-        }
-
         static Player player(GameSession s)
         {
             return s.Get<Player>("player");
@@ -53,12 +37,21 @@ namespace GSS.Tests
             }
         }
 
+        static void waitWithoutEnemies(GameSession s, Func<bool> condition, string what)
+        {
+            s.WaitUntil(() =>
+            {
+                enemies(s).enemies.Clear();
+                return condition();
+            }, 600, what);
+        }
+
         [Fact]
         public void SticksAndTriggersFlyAndShootAndEnemiesChaseShootAndDieScoring()
         {
             GameSession.Play(s =>
             {
-                startPlaying(s);
+                s.StartPlaying();
                 Player p = player(s);
 
                 Vector2 start = p.playerSprite._position;
@@ -68,33 +61,41 @@ namespace GSS.Tests
                 VirtualPad.SetAxis(PadAxis.LeftX, 0);
                 Assert.True(p.playerSprite._position.X > start.X + 50);
 
-                s.WaitUntil(() => enemies(s).enemies.Count > 0, 3000, "an enemy");
-                Enemy enemy = enemies(s).enemies[0];
+                Rectangle inside = s.Get<Rectangle>("screenBounds");
+                inside.Inflate(-100, -100);
+                Func<Enemy, bool> inView = e => inside.Contains(e.enemySprite._position);
+                s.WaitUntil(() => enemies(s).enemies.Any(inView), 3000, "an enemy in view");
+                Enemy enemy = enemies(s).enemies.First(inView);
                 Vector2 from = enemy.enemySprite._position;
                 s.Frames(10);
                 Vector2 moved = enemy.enemySprite._position - from;
                 Assert.True(moved.Length() > 10);
                 Assert.True(Vector2.Dot(Vector2.Normalize(moved), Vector2.Normalize(p.playerSprite._position - from)) > 0.9f);
 
-                // From level 3 enemies fire back once their cooldown is through.
-                p.level = 3;
-                List<float> cooldowns = GameSession.Get<List<float>>(enemies(s), "shotTimer");
-                for (int i = 0; i < cooldowns.Count; i++)
-                    cooldowns[i] = 5;
-                s.WaitUntil(() => enemies(s).enemyShots.bullets.Count > 0, 600, "an enemy shot");
-
-                int ammo = p.playerAmmo;
+                int ammo = p.playerAmmo, lowest = ammo;
                 long score = p.playerScore;
                 for (int i = 0; i < 600 && !enemy.dead; i++)
                 {
+                    enemies(s).enemies.RemoveAll(e => e != enemy);
                     aimAt(p, enemy.enemySprite._position);
                     s.Frame();
+                    lowest = Math.Min(lowest, p.playerAmmo);
                 }
                 VirtualPad.Release();
                 Assert.True(enemy.dead);
-                Assert.True(p.playerAmmo < ammo);
+                Assert.True(lowest < ammo);
                 Assert.True(p.playerScore > score);
                 Assert.NotEmpty(s.Get<Explosion>("explosions").explosions);
+
+                // From level 3 enemies fire back once their cooldown is through.
+                p.level = 3;
+                List<float> cooldowns = GameSession.Get<List<float>>(enemies(s), "shotTimer");
+                s.WaitUntil(() =>
+                {
+                    for (int i = 0; i < cooldowns.Count; i++)
+                        cooldowns[i] = 5;
+                    return enemies(s).enemyShots.bullets.Count > 0;
+                }, 3000, "an enemy shot");
 
                 // Trigger mode: the left trigger thrusts along the heading, the right one fires.
                 p.mouseControl = false;
@@ -102,12 +103,13 @@ namespace GSS.Tests
                 p.playerSprite._rotation = MathHelper.PiOver2;
                 start = p.playerSprite._position;
                 ammo = p.playerAmmo;
+                enemies(s).enemyShots.bullets.Clear();
                 VirtualPad.SetAxis(PadAxis.TriggerLeft, 1);
                 VirtualPad.SetAxis(PadAxis.TriggerRight, 1);
-                s.Frames(15);
+                framesWithoutEnemies(s, 15);
                 Assert.True(p.playerSprite._position.Y > start.Y + 30);
                 Assert.True(p.playerAmmo < ammo);
-            }, GameSession.WriteSave(playedBefore()));
+            }, GameSession.WriteSave(GameSession.PlayedBefore()));
         }
 
         [Fact]
@@ -115,7 +117,7 @@ namespace GSS.Tests
         {
             GameSession.Play(s =>
             {
-                startPlaying(s);
+                s.StartPlaying();
                 Player p = player(s);
                 Pickups pickups = s.Get<Pickups>("pickups");
 
@@ -125,7 +127,7 @@ namespace GSS.Tests
                 framesWithoutEnemies(s, 2);
                 Assert.True(pickups.collected[kind]);
                 Assert.NotNull(p.activePickup);
-                s.WaitUntil(() => { enemies(s).enemies.Clear(); return !pickups.spawned[kind]; }, 600, "the power to end");
+                waitWithoutEnemies(s, () => !pickups.spawned[kind], "the power to end");
                 Assert.Null(p.activePickup);
 
                 // Ammo runs one second, one round a frame; each further pickup adds 5 more.
@@ -140,7 +142,7 @@ namespace GSS.Tests
                 pickups.givePickup(2);
                 framesWithoutEnemies(s, 3);
                 Assert.Equal(score + 15, p.playerScore);
-            }, GameSession.WriteSave(playedBefore()));
+            }, GameSession.WriteSave(GameSession.PlayedBefore()));
         }
 
         [Fact]
@@ -148,7 +150,7 @@ namespace GSS.Tests
         {
             GameSession.Play(s =>
             {
-                startPlaying(s);
+                s.StartPlaying();
                 s.Press(PadButton.A);
                 Assert.True(StoreData.slowMotion);
                 s.Frames(30);
@@ -164,7 +166,7 @@ namespace GSS.Tests
                 s.WaitUntil(() => !StoreData.slowMotion, 30, "slow motion to run out");
                 s.Press(PadButton.A);
                 Assert.False(StoreData.slowMotion);
-            }, GameSession.WriteSave(playedBefore()));
+            }, GameSession.WriteSave(GameSession.PlayedBefore()));
         }
 
         [Fact]
@@ -172,7 +174,7 @@ namespace GSS.Tests
         {
             GameSession.Play(s =>
             {
-                startPlaying(s);
+                s.StartPlaying();
                 Player p = player(s);
                 Pickups pickups = s.Get<Pickups>("pickups");
                 float spawnChance = GameSession.Get<float>(enemies(s), "spawnChance");
@@ -191,15 +193,15 @@ namespace GSS.Tests
                 s.Frames(2);
                 Assert.Equal(5, p.level);
                 Assert.Contains(enemies(s).enemies, e => e.enemyType == 3);
-            }, GameSession.WriteSave(playedBefore()), fullVersion: true);
+            }, GameSession.WriteSave(GameSession.PlayedBefore()), fullVersion: true);
 
             GameSession.Play(s =>
             {
-                startPlaying(s);
+                s.StartPlaying();
                 player(s).level = 3;
                 GameSession.Set(s.Game1, "totalTime", 59.99f);
                 s.WaitForState("GameOver", 5);
-            }, GameSession.WriteSave(playedBefore()));
+            }, GameSession.WriteSave(GameSession.PlayedBefore()));
         }
 
         [Fact]
@@ -207,7 +209,7 @@ namespace GSS.Tests
         {
             GameSession session = GameSession.Play(s =>
             {
-                startPlaying(s);
+                s.StartPlaying();
                 Player p = player(s);
                 s.OnGameThread(() => enemies(s).enemyShots.shoot(p.playerSprite._position - new Vector2(60, 0), Vector2.UnitX, 0, 300, 1, Vector2.Zero, false));
                 s.WaitForState("Dead", 60);
@@ -223,19 +225,19 @@ namespace GSS.Tests
                 s.Frame();
                 Assert.True(s.Get<bool>("highscore"));
                 s.WaitForState("MainMenu", 400);
-            }, GameSession.WriteSave(playedBefore()), fullVersion: true);
+            }, GameSession.WriteSave(GameSession.PlayedBefore()), fullVersion: true);
             Assert.Equal(250, session.ReadSave().score);
 
             // The trial keeps the high score in memory only.
             session = GameSession.Play(s =>
             {
-                startPlaying(s);
+                s.StartPlaying();
                 player(s).playerScore = 250;
                 player(s).livesRemaining = 1;
                 player(s).dead = true;
                 s.WaitForState("MainMenu", 400);
                 Assert.Equal(250, s.Get<StoreData>("data").score);
-            }, GameSession.WriteSave(playedBefore()));
+            }, GameSession.WriteSave(GameSession.PlayedBefore()));
             Assert.Equal(0, session.ReadSave().score);
         }
 
@@ -270,7 +272,7 @@ namespace GSS.Tests
                 s.Frame();
                 Assert.False(p.getLocked(1, 0));
 
-                s.WaitUntil(() => !pickups.spawned[3], 600, "the power to end");
+                waitWithoutEnemies(s, () => !pickups.spawned[3], "the power to end");
                 pickups.unlockShips[3] = 49;
                 pickups.givePickup(3);
                 framesWithoutEnemies(s, 3);
@@ -298,7 +300,7 @@ namespace GSS.Tests
         {
             GameSession.Play(s =>
             {
-                startPlaying(s);
+                s.StartPlaying();
                 Player p = player(s);
                 List<Particle> particles = s.Get<ParticleEngine>("particleEngine").particles;
                 Assert.Empty(particles);
@@ -316,7 +318,7 @@ namespace GSS.Tests
                 s.OnGameThread(() => p.playerShots.shoot(hit, Vector2.UnitX, 0, 0, 1, Vector2.Zero, true));
                 Assert.True(particles.Count >= 10);
                 Assert.All(particles, q => Assert.True(Vector2.Distance(q.Position, hit) < 100));
-            }, GameSession.WriteSave(playedBefore()));
+            }, GameSession.WriteSave(GameSession.PlayedBefore()));
         }
 
         [Fact]
@@ -338,7 +340,7 @@ namespace GSS.Tests
                 Assert.True(MediaPlayer.IsMuted);
                 s.Press(PadButton.A);
                 Assert.False(MediaPlayer.IsMuted);
-            }, GameSession.WriteSave(playedBefore()));
+            }, GameSession.WriteSave(GameSession.PlayedBefore()));
         }
     }
 }

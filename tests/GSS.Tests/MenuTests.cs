@@ -202,14 +202,9 @@ namespace GSS.Tests
         [Fact]
         public void StartPausesPlayContinueResumesAndMainMenuLeaves()
         {
-            StoreData data = GameSession.SetUpSave();
-            data.firstPlay = false;
             GameSession.Play(s =>
             {
-                s.Press(PadButton.Start);
-                s.WaitForState("MainMenu");
-                s.Press(PadButton.A);
-                s.WaitForState("Playing");
+                s.StartPlaying();
 
                 s.Press(PadButton.Start);
                 Assert.Equal("Paused", s.State);
@@ -222,7 +217,7 @@ namespace GSS.Tests
                 Assert.Equal("Paused", s.State);
                 s.Press(PadButton.Back);
                 Assert.Equal("MainMenu", s.State);
-            }, GameSession.WriteSave(data));
+            }, GameSession.WriteSave(GameSession.PlayedBefore()));
         }
 
         [Fact]

@@ -18,21 +18,6 @@ namespace GSS.Tests
         static readonly GameTime noTime = new GameTime();
         static readonly GameTime oneFrame = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0));
 
-        static void startPlaying(GameSession s)
-        {
-            s.Press(PadButton.Start);
-            s.WaitForState("MainMenu");
-            s.Press(PadButton.A);
-            s.WaitForState("Playing");
-        }
-
-        static StoreData playedBefore()
-        {
-            StoreData data = GameSession.SetUpSave();
-            data.firstPlay = false;
-            return data;
-        }
-
         [Fact]
         public void EachPowerAppliesOnceAndItsResetRestoresTheBaseShip()
         {
@@ -152,7 +137,7 @@ namespace GSS.Tests
         {
             GameSession.Play(s =>
             {
-                startPlaying(s);
+                s.StartPlaying();
                 Player p = s.Get<Player>("player");
                 EnemyHandler handler = s.Get<EnemyHandler>("enemies");
                 Func<string, float> field = name => GameSession.Get<float>(handler, name);
@@ -186,7 +171,7 @@ namespace GSS.Tests
                 handler.enemies.First(e => e.enemyType == 3).dead = true;
                 s.Frame();
                 Assert.False(p.getLocked(1, 6));
-            }, GameSession.WriteSave(playedBefore()), fullVersion: true);
+            }, GameSession.WriteSave(GameSession.PlayedBefore()), fullVersion: true);
         }
 
         [Fact]
@@ -194,7 +179,7 @@ namespace GSS.Tests
         {
             GameSession.Play(s =>
             {
-                startPlaying(s);
+                s.StartPlaying();
                 Player p = s.Get<Player>("player");
                 EnemyHandler handler = s.Get<EnemyHandler>("enemies");
                 Collision collision = s.Get<Collision>("collision");
@@ -250,7 +235,7 @@ namespace GSS.Tests
                     collision.checkCollisions();
                     Assert.NotEqual(boss.enemySprite._position, shot._position);
                 });
-            }, GameSession.WriteSave(playedBefore()));
+            }, GameSession.WriteSave(GameSession.PlayedBefore()));
         }
 
         [Fact]
