@@ -50,7 +50,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class SignedInGamer : Gamer
     {
-        public PlayerIndex PlayerIndex { get; set; }
+        public PlayerIndex PlayerIndex { get; }
     }
 
     public class GamerServicesComponent : GameComponent
