@@ -656,6 +656,9 @@ namespace GSS
                                     {
                                         StoreData.SaveData(data, saveDevice);
                                         player.data = data;
+                                        Sound.effectsVolume = data.effectsVolume;
+                                        Sound.musicVolume = data.musicVolume;
+                                        Sound.changeVolume();
                                         gameState = GameStates.TitleSafe;
                                     }
                                 }

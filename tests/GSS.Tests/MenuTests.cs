@@ -15,7 +15,8 @@ namespace GSS.Tests
         [Fact]
         public void StartSelectsTheSaveDeviceWritesDefaultsOrAppliesTheSave()
         {
-            // No save: the defaults are written and the title-safe screen opens.
+            // No save: the defaults are written, handed to Sound, and the title-safe screen opens.
+            Sound.musicVolume = Sound.effectsVolume = 0;
             GameSession.Play(s =>
             {
                 s.Press(PadButton.Start);
@@ -23,6 +24,8 @@ namespace GSS.Tests
                 StoreData saved = s.ReadSave();
                 Assert.False(saved.titleSafeSet);
                 Assert.Equal(new StoreData().musicVolume, saved.musicVolume);
+                Assert.Equal(new StoreData().musicVolume, Sound.musicVolume);
+                Assert.Equal(new StoreData().effectsVolume, Sound.effectsVolume);
             });
 
             // A save whose title safe is set: its settings and ship are applied, then the main menu.
