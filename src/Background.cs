@@ -108,7 +108,7 @@ namespace GSS
                 
                 // This gives random sizes to the stars for more effect.
                 if (i % 5 == 0) 
-                    star.size = rand.Next(2, 4) / 10.0f;
+                    star.size = rand.Next(2, 4) / 10.0f / StoreData.resolutionScale;
 
                 // This continues the loop of the background per star.
                 if (star._position.X > screenBounds.Width)

@@ -276,6 +276,7 @@ namespace GSS
                         
                         //remove the enemy shot
                         this.enemies.enemyRockets.bullets.RemoveAt(i);
+                        i--;
                     }
                 }
             }
@@ -310,6 +311,7 @@ namespace GSS
                         
                         //remove the enemy shot
                         this.enemies.enemyShots.bullets.RemoveAt(i);
+                        i--;
                     }
                 }
             }
@@ -380,9 +382,9 @@ namespace GSS
             enemy.enemyHealth -= this.playerDamage;
             // The red tint is set on every hit, lethal or not.
             enemy.enemySprite._colour = Color.Red;
-            // Health can drop below zero and the enemy may be hit again in the same pass, so
-            // points and explosions can be awarded more than once before it is removed.
-            if (enemy.enemyHealth <= 0)
+            // Health can drop below zero and the enemy may be hit again in the same pass before
+            // it is removed; only the first lethal hit awards points and explosions.
+            if (enemy.enemyHealth <= 0 && !enemy.dead)
             {
                 //enemy points checked by level multiplier
                 int pointsEarned = enemy.getPoints() * player.level/2;

@@ -77,15 +77,16 @@ namespace GSS
             return points;
         }
         /// <summary>
-        /// Each velocity component is flipped when the centre touches an edge. If the sprite lies
+        /// Each velocity component is flipped when the centre touches an edge while moving toward
+        /// it, so an enemy in the edge band keeps heading inward. If the sprite lies
         /// entirely off-screen with its centre outside too, the enemy is marked dead.
         /// </summary>
         private void screenBoundaries()
         {
             Vector2 velocity = enemySprite._velocity;
-            if (enemySprite._position.X <= screenBounds.X + (enemySprite._transformRectangle.Width / 2) || enemySprite._position.X >= screenBounds.Width - (enemySprite._transformRectangle.Width / 2))
+            if (enemySprite._position.X <= screenBounds.X + (enemySprite._transformRectangle.Width / 2) && velocity.X < 0 || enemySprite._position.X >= screenBounds.Width - (enemySprite._transformRectangle.Width / 2) && velocity.X > 0)
                 velocity.X *= -1;
-            if (enemySprite._position.Y <= screenBounds.Y + (enemySprite._transformRectangle.Height / 2) || enemySprite._position.Y >= screenBounds.Height - (enemySprite._transformRectangle.Height / 2))
+            if (enemySprite._position.Y <= screenBounds.Y + (enemySprite._transformRectangle.Height / 2) && velocity.Y < 0 || enemySprite._position.Y >= screenBounds.Height - (enemySprite._transformRectangle.Height / 2) && velocity.Y > 0)
                 velocity.Y *= -1;
             enemySprite._velocity = velocity;
             if (!screenBounds.Intersects(enemySprite._transformRectangle) && !screenBounds.Contains((int)enemySprite._position.X,(int)enemySprite._position.Y))
@@ -95,8 +96,8 @@ namespace GSS
         {
             if (!dead)
             {
-                // Homing enemies never set destinationRectangle, so it stays empty and the
-                // collision check below only stops fixed-destination enemies.
+                // Homing enemies never set destinationRectangle, so it stays empty; the collision
+                // check below stops only fixed-destination enemies, as type 1 only ever drifts.
                 if (isAccelerating)
                     destination = player.playerSprite._position;
                 else
@@ -107,7 +108,7 @@ namespace GSS
                 // If the enemy is exactly on its destination, the vector is zero and Normalize
                 // produces NaN components.
                 directionalVector.Normalize();
-                if (enemySprite.rectangleCollision(destinationRectangle))
+                if (enemyType != 1 && enemySprite.rectangleCollision(destinationRectangle))
                 {
                     enemySprite._velocity = Vector2.Zero;
                     direction = player.playerSprite._position - enemySprite._position;

@@ -137,17 +137,15 @@ namespace GSS
             spawnChance = 0.8f;
 
             minShotTimer = 5f;
-            // Resets to 250 while the field starts at 230, so a restarted game fires faster than
-            // the first one.
-            shotSpeed = 250;
+            shotSpeed = 230;
             shotChance = 10;
 
             rotateSpeed = 0.3f;
             additionalSpeed = 0;
 
-            // Clearing enemies here leaves shotTimer with its old entries, so the two lists no
-            // longer line up index for index.
+            // shotTimer is cleared with enemies, so the two lists line up index for index.
             enemies.Clear();
+            shotTimer.Clear();
 
             enemyShots.bullets.Clear();
             enemyRockets.bullets.Clear();
@@ -352,13 +350,11 @@ namespace GSS
 
                 if (!enemies[i].isAccelerating)
                 {
+                    // The cooldown runs in real time; the roll only decides when a ready enemy
+                    // fires.
+                    shotTimer[i] += (float)gameTime.ElapsedGameTime.TotalSeconds;
                     if (rand.Next(0, 1000) / 10f <= shotChance * 2)
-                    {
                         shoot(i, false);
-                        // The timer only advances on frames where the shot roll succeeds, so the
-                        // cooldown is counted in lucky frames, not in real time.
-                        shotTimer[i] += (float)gameTime.ElapsedGameTime.TotalSeconds;
-                    }
                 }
 
                 // Ship-like enemies (type 1) and the boss (type 3) never use this extra shot; type
@@ -422,8 +418,9 @@ namespace GSS
                     }
 
                     // The next enemy slides into index i, so the loop steps back to update it this
-                    // frame; shotTimer is not shortened.
+                    // frame; its shot timer goes too, so the lists stay paired.
                     enemies.RemoveAt(i);
+                    shotTimer.RemoveAt(i);
                     i--;
                     continue;
                 }

@@ -93,7 +93,7 @@ namespace GSS
         public void Update(GameTime gameTime)
         {
             // Count() is re-read each pass because items are removed inside the loop; the item
-            // that slides into slot i after a removal is skipped until the next update.
+            // that slides into slot i after a removal is updated next.
             for (int i = 0; i < this.explosions.Count(); i++)
             {
                 this.explosions[i].Update(gameTime);
@@ -101,7 +101,7 @@ namespace GSS
                 // Dividing by slowFactor lengthens the lifetime in slow motion, e.g. 1.5 s at
                 // factor 0.5 lasts 3 s.
                 if (this.explosions[i].timer > this.animationLength / StoreData.slowFactor)
-                    this.explosions.RemoveAt(i);
+                    this.explosions.RemoveAt(i--);
             }
         }
 

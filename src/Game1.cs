@@ -298,18 +298,18 @@ namespace GSS
                 screenBounds, new Vector2(56, 56), new Vector2(screenBounds.Width / 2 + 64 / StoreData.resolutionScale, screenBounds.Height / 2 + buttonPos(6)));
 
             // Each volume arrow is placed half the label width plus one arrow width (56) beside
-            // the label's centre, with the sum scaled.
+            // the label's centre; the label's size is already scaled, so only the 56 is.
             btnMusicLeft = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnarrowleft"),
-                screenBounds, new Vector2(56, 56), new Vector2(screenBounds.Width / 2 - (btnMusic.size.X/2 + 56) / StoreData.resolutionScale, screenBounds.Height / 2 + buttonPos(2)));
+                screenBounds, new Vector2(56, 56), new Vector2(screenBounds.Width / 2 - (btnMusic.size.X/2 + 56 / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(2)));
 
             btnMusicRight = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnarrowright"),
-                screenBounds, new Vector2(56, 56), new Vector2(screenBounds.Width / 2 + (btnMusic.size.X/2 + 56) / StoreData.resolutionScale, screenBounds.Height / 2 + buttonPos(2)));
+                screenBounds, new Vector2(56, 56), new Vector2(screenBounds.Width / 2 + (btnMusic.size.X/2 + 56 / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(2)));
 
             btnEffectsLeft = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnarrowleft"),
-                screenBounds, new Vector2(56, 56), new Vector2(screenBounds.Width / 2 - (btnEffects.size.X/2 + 56) / StoreData.resolutionScale, screenBounds.Height / 2 + buttonPos(3)));
+                screenBounds, new Vector2(56, 56), new Vector2(screenBounds.Width / 2 - (btnEffects.size.X/2 + 56 / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(3)));
 
             btnEffectsRight = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnarrowright"),
-                screenBounds, new Vector2(56, 56), new Vector2(screenBounds.Width / 2 + (btnEffects.size.X/2 + 56) / StoreData.resolutionScale, screenBounds.Height / 2 + buttonPos(3)));
+                screenBounds, new Vector2(56, 56), new Vector2(screenBounds.Width / 2 + (btnEffects.size.X/2 + 56 / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(3)));
             
             // The instruction buttons use rows 7 to 9, lower on the screen than the menu rows 1 to
             // 5.
@@ -519,8 +519,7 @@ namespace GSS
 
             btnShipRight.updateScreenBounds(screenBounds, new Vector2(screenBounds.Width / 2 + 64 / StoreData.resolutionScale, screenBounds.Height / 2 + buttonPos(6)));
 
-            // Here only the 56 is scaled, not half the label width. Positions after an update can
-            // differ from those set in LoadContent.
+            // Only the 56 is scaled here, as in LoadContent: the label's size already is.
             btnMusicLeft.updateScreenBounds(screenBounds, new Vector2(screenBounds.Width / 2 - (btnMusic.size.X / 2 + 56 / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(2)));
 
             btnMusicRight.updateScreenBounds(screenBounds, new Vector2(screenBounds.Width / 2 + (btnMusic.size.X / 2 + 56 / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(2)));
@@ -575,10 +574,10 @@ namespace GSS
                     //get user input
                     for (PlayerIndex index = PlayerIndex.One; index <= PlayerIndex.Four; index += 1)
                     {
-                        currentGamePadState = GamePad.GetState(index);
-                        if (currentGamePadState.IsConnected)
+                        GamePadState padState = GamePad.GetState(index);
+                        if (padState.IsConnected)
                         {
-                            if (currentGamePadState.Buttons.Start == ButtonState.Pressed && previousGamePadState.Buttons.Start == ButtonState.Released)
+                            if (padState.Buttons.Start == ButtonState.Pressed && previousGamePadState.Buttons.Start == ButtonState.Released)
                             {
                                 btnStart.clicked = true;
                                 player.controllerIndex = index;
@@ -1299,12 +1298,11 @@ namespace GSS
                     if ((currentGamePadState.Buttons.Start == ButtonState.Pressed && previousGamePadState.Buttons.Start == ButtonState.Released) || Guide.IsVisible || !GamePad.GetState(player.controllerIndex).IsConnected)
                         gameState = GameStates.Paused;
 
-                    // The level rises on the frame totalTime has just wrapped below 0.02 seconds.
-                    // This relies on frame steps shorter than 0.02 s. At 60 frames a second a step
-                    // is about 0.0167 s, so the window is hit exactly once per wrap.
-                    double totalTimeRange = 0.02;
+                    // The level rises on the frame totalTime has just wrapped, so the window is
+                    // this frame's step: it is hit exactly once per wrap at any frame rate.
+                    double totalTimeRange = (float)gameTime.ElapsedGameTime.TotalSeconds;
                     
-                    if (totalTime < totalTimeRange)
+                    if (totalTime <= totalTimeRange)
                     {
                         player.level++;
 

@@ -58,11 +58,10 @@ namespace GSS
 
             for (int i = 0; i < allPickups.Count(); i++)
             {
-                // The test uses one frame width but stores twice that as the margin, so the stored
-                // value is a doubled margin.
-                if (sprite[i].Width / 8 > maxSpriteWidth)
+                // The margin is twice the largest frame, compared and stored doubled.
+                if (sprite[i].Width / 8 * 2 > maxSpriteWidth)
                     maxSpriteWidth = sprite[i].Width / 8 * 2;
-                if (sprite[i].Height > maxSpriteHeight)
+                if (sprite[i].Height * 2 > maxSpriteHeight)
                     maxSpriteHeight = sprite[i].Height * 2;
 
                 playerPickups[i] = new Sprite(sprite1[i], Vector2.Zero, Vector2.Zero, 0.8f, screenBounds, startSprite[i], false);
@@ -221,7 +220,10 @@ namespace GSS
                         if (player.freeze && player.playerAmmo < temp)
                             player.playerAmmo = temp; // Give players ammo back.
                         else
+                        {
                             checkActiveFor(i);
+                            temp = player.playerAmmo; // Store players ammo.
+                        }
                         
                         activeTimer += (float)gameTime.ElapsedGameTime.TotalSeconds;
 

@@ -529,7 +529,7 @@ namespace GSS
             // and the right trigger fires.
             if (mouseControl)
             {
-                if (gamepad.ThumbSticks.Left != Vector2.Zero)
+                if (gamepad.ThumbSticks.Left.Length() > 0.1F)
                 {
                     if (gamepad.ThumbSticks.Left.Length() > 0.1F)
                     {
@@ -613,8 +613,8 @@ namespace GSS
             // half on the left and top.
             if (mousePos.X >= screenBounds.Width - (mouseSprite.rectangle.Width / 4))
                 mousePos.X = screenBounds.Width - (mouseSprite.rectangle.Width / 4);
-            if (mousePos.Y <= screenBounds.X + (mouseSprite.rectangle.Height / 2))
-                mousePos.Y = screenBounds.X + (mouseSprite.rectangle.Height / 2);
+            if (mousePos.Y <= screenBounds.Y + (mouseSprite.rectangle.Height / 2))
+                mousePos.Y = screenBounds.Y + (mouseSprite.rectangle.Height / 2);
             if (mousePos.Y >= screenBounds.Height - (mouseSprite.rectangle.Height / 4))
                 mousePos.Y = screenBounds.Height - (mouseSprite.rectangle.Height / 4);
 

@@ -58,8 +58,18 @@ namespace GSS.Tests
                 VirtualPad.SetAxis(PadAxis.LeftX, 1);
                 s.Frames(20);
                 Assert.True(p.playerSprite.isAccelerating);
-                VirtualPad.SetAxis(PadAxis.LeftX, 0);
                 Assert.True(p.playerSprite._position.X > start.X + 50);
+
+                // A left stick resting with slight drift lets the ship coast while the right
+                // stick aims.
+                float speed = p.playerSprite._velocity.Length();
+                VirtualPad.SetAxis(PadAxis.LeftX, 0.05f);
+                VirtualPad.SetAxis(PadAxis.RightY, -1);
+                framesWithoutEnemies(s, 10);
+                Assert.Equal(-MathHelper.PiOver2, p.playerSprite._rotation, 3);
+                Assert.True(p.playerSprite._velocity.Length() < speed * 0.9f);
+                VirtualPad.SetAxis(PadAxis.LeftX, 0);
+                VirtualPad.SetAxis(PadAxis.RightY, 0);
 
                 Rectangle inside = s.Get<Rectangle>("screenBounds");
                 inside.Inflate(-100, -100);
@@ -181,8 +191,9 @@ namespace GSS.Tests
                 float multiplier = pickups.multiplier;
                 long score = p.playerScore;
 
-                GameSession.Set(s.Game1, "totalTime", 59.99f);
-                s.Frame();
+                // The wrap lands early in the next frame's step: the level still rises once.
+                GameSession.Set(s.Game1, "totalTime", 59.985f);
+                s.Frames(2);
                 Assert.Equal(2, p.level);
                 Assert.Equal(score + 30, p.playerScore);
                 Assert.Equal(multiplier + 0.1f, pickups.multiplier, 3);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using EasyStorage;
@@ -154,7 +155,7 @@ namespace GSS.Tests
                 Assert.Equal(4, field("minShotTimer"), 3);
 
                 handler.resetEnemies();
-                Assert.Equal((0.8f, 250f, 10f, 0f, 0.3f, 5f), (field("spawnChance"), field("shotSpeed"), field("shotChance"), field("additionalSpeed"), field("rotateSpeed"), field("minShotTimer")));
+                Assert.Equal((0.8f, 230f, 10f, 0f, 0.3f, 5f), (field("spawnChance"), field("shotSpeed"), field("shotChance"), field("additionalSpeed"), field("rotateSpeed"), field("minShotTimer")));
 
                 // A boss beaten at level 10 frees the last ship only when every other is free.
                 for (int i = 0; i < p.data.locked.Length - 1; i++)
@@ -164,6 +165,8 @@ namespace GSS.Tests
                 handler.enemies.First(e => e.enemyType == 3).dead = true;
                 s.Frame();
                 Assert.True(p.getLocked(1, 6));
+                // A dead enemy takes its shot timer with it.
+                Assert.Equal(handler.enemies.Count, GameSession.Get<List<float>>(handler, "shotTimer").Count);
 
                 p.data.locked[2] = false;
                 handler.increaseDifficulty();
@@ -172,6 +175,38 @@ namespace GSS.Tests
                 s.Frame();
                 Assert.False(p.getLocked(1, 6));
             }, GameSession.WriteSave(GameSession.PlayedBefore()), fullVersion: true);
+        }
+
+        [Fact]
+        public void DriftingEnemiesHeadInFromTheEdgeAndDriftPastADestination()
+        {
+            GameSession.Play(s =>
+            {
+                s.StartPlaying();
+                Player p = s.Get<Player>("player");
+                Texture2D[] enemySprites = GameSession.Get<Texture2D[]>(s.Get<EnemyHandler>("enemies"), "sprite");
+                Rectangle bounds = s.Get<Rectangle>("screenBounds");
+                Func<Vector2, bool, Enemy> drifter = (at, homing) =>
+                    new Enemy(enemySprites[1], at, at, 3, 350, 0, Vector2.UnitX, 0.65f, homing, 1, p, bounds, new Rectangle(0, 0, 92, 139), 2);
+
+                s.OnGameThread(() =>
+                {
+                    // In the edge band after its grace time, heading inward: it keeps going in.
+                    Vector2 edge = new Vector2(bounds.X + 10, bounds.Center.Y);
+                    Enemy inward = drifter(edge, true);
+                    GameSession.Set(inward, "spawnTimer", 3f);
+                    for (int i = 0; i < 10; i++)
+                        inward.Update(oneFrame);
+                    Assert.True(inward.enemySprite._position.X > edge.X + 40);
+
+                    // Passing through its destination does not stop it.
+                    Vector2 middle = bounds.Center.ToVector2();
+                    Enemy passing = drifter(middle, false);
+                    for (int i = 0; i < 10; i++)
+                        passing.Update(oneFrame);
+                    Assert.True(passing.enemySprite._position.X > middle.X + 40);
+                });
+            }, GameSession.WriteSave(GameSession.PlayedBefore()));
         }
 
         [Fact]
@@ -234,6 +269,24 @@ namespace GSS.Tests
                     p.piercing = false;
                     collision.checkCollisions();
                     Assert.NotEqual(boss.enemySprite._position, shot._position);
+
+                    // Two shots on one enemy in a pass score its death once.
+                    Vector2 below = at + new Vector2(0, 300);
+                    Enemy twice = new Enemy(enemySprites[0], below, below, 1, 0, 0, Vector2.One, 1, true, 0, p, bounds, new Rectangle(0, 0, 45, 40), 1);
+                    twice.enemySprite.Update(noTime);
+                    handler.enemies.Add(twice);
+                    p.playerShots.bullets.Clear();
+                    p.playerShots.shoot(below, Vector2.UnitX, 0, 0, 1, Vector2.Zero, true);
+                    p.playerShots.shoot(below, Vector2.UnitX, 0, 0, 1, Vector2.Zero, true);
+                    p.playerShots.bullets.ForEach(b => b.Update(noTime));
+                    p.playerScore = 0;
+                    collision.checkCollisions();
+                    Assert.True(twice.dead);
+                    Assert.Equal(10, p.playerScore);
+
+                    // The enemies made here have no shot timers, so they leave before the game
+                    // updates them.
+                    handler.enemies.Clear();
                 });
             }, GameSession.WriteSave(GameSession.PlayedBefore()));
         }
