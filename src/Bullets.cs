@@ -47,19 +47,19 @@ namespace GSS
         // isPlayer true, because its for slowing down bullets when slowmo. isPlayer because player bullets are always faster than enemies.
         public void shoot(Vector2 position, Vector2 velocity, float rotation, float shotSpeed, float size, Vector2 playerVelocity, bool isPlayer)
         {
-            int constant;
+            int velocityDivisor;
             // Shots always get per-pixel data so they can be tested with PerPixel.
             Sprite sprite = new Sprite(this.sprite, position, velocity, size, screenBounds, startSprite, true);
             
             if (isPlayer)
-                constant = 1;
+                velocityDivisor = 1;
             else
-                constant = 2;
+                velocityDivisor = 2;
 
             // Enemy shots take half of the shooter's velocity and player shots all of it; e.g.
             // shotSpeed 400 at scale 2 gives 200 units along velocity plus playerVelocity/2 for an
             // enemy.
-            sprite._velocity = velocity * (shotSpeed / StoreData.resolutionScale) + playerVelocity / constant;
+            sprite._velocity = velocity * (shotSpeed / StoreData.resolutionScale) + playerVelocity / velocityDivisor;
             sprite._rotation = rotation;
             sprite._colour = colour;
 

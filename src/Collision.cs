@@ -225,21 +225,21 @@ namespace GSS
         {
             if (!player.dead)
             {
-                foreach (Sprite enemyShot in this.enemies.enemyRockets.bullets)
+                foreach (Sprite enemyRocket in this.enemies.enemyRockets.bullets)
                 {
-                    if (enemyShot.rectangleCollision(player.playerSprite._transformRectangle))
+                    if (enemyRocket.rectangleCollision(player.playerSprite._transformRectangle))
                     {
-                        if (enemyShot.PerPixel(player.playerSprite.spriteTransform, player.playerSprite.spriteWidth, player.playerSprite.spriteHeight, player.playerSprite.colourData, player.playerSprite._transformRectangle) && !player.shieldActive)
+                        if (enemyRocket.PerPixel(player.playerSprite.spriteTransform, player.playerSprite.spriteWidth, player.playerSprite.spriteHeight, player.playerSprite.colourData, player.playerSprite._transformRectangle) && !player.shieldActive)
                         {
                             //player destroyed and killed
                             explosions.newExplosion(player.playerSprite._position, 1, 0);
-                            explosions.newExplosion(enemyShot._position, 0.8f, 1);
+                            explosions.newExplosion(enemyRocket._position, 0.8f, 1);
                             player.dead = true;
                             Sound.playExplosion();
                             
-                            //move shot off screen and remove it by setting speed high
-                            enemyShot._position = offScreen;
-                            enemyShot._velocity = new Vector2(0, -1000);
+                            //move rocket off screen and remove it by setting speed high
+                            enemyRocket._position = offScreen;
+                            enemyRocket._velocity = new Vector2(0, -1000);
                         }
                     }
                 }
@@ -254,7 +254,7 @@ namespace GSS
             //check all player shots
             foreach (Sprite shot in this.player.playerShots.bullets)
             {
-                //then all enemy shots
+                //then all enemy rockets
                 for (int i = 0; i < this.enemies.enemyRockets.bullets.Count(); i++)
                 {
                     //then check rectangles
@@ -274,7 +274,7 @@ namespace GSS
                         this.player.playerScore += 5;
                         Sound.playExplosion();
                         
-                        //remove the enemy shot
+                        //remove the enemy rocket
                         this.enemies.enemyRockets.bullets.RemoveAt(i);
                         i--;
                     }
@@ -341,19 +341,19 @@ namespace GSS
         /// </summary>
         private void mouseAndEnemy()
         {
-            bool check = false;
+            bool overEnemy = false;
             foreach (Enemy enemy in this.enemies.enemies)
             {
                 if (player.mouseSprite.rectangleCollision(enemy.enemySprite._transformRectangle))
                 {
                     player.mouseSprite._colour = Color.Red;
-                    check = true;
+                    overEnemy = true;
                 }
             }
 
             // White is restored only when no enemy is under the cursor; mouseAndPickups may then
             // override it with green.
-            if (!check)
+            if (!overEnemy)
                 player.mouseSprite._colour = Color.White;
         }
 

@@ -198,7 +198,7 @@ namespace GSS
         {
             //Randomly (or when spawn selection is active) spawns specific enemies with unique characteristics
             Texture2D e = sprite[0];
-            Rectangle size = new Rectangle(0, 0, 45, 40);
+            Rectangle startSprite = new Rectangle(0, 0, 45, 40);
 
             bool accelerate = true;
             int enemyType = 0;
@@ -206,14 +206,14 @@ namespace GSS
             bool spawned = false;
 
             float scale = 1;
-            int hits = 1;
-            int damage = 10;
+            int spriteCount = 1;
+            int health = 10;
 
             float enemySpeed = 120 + additionalSpeed;
 
             Vector2 pos = position;
-            //Velocity multiplier
-            Vector2 velMulti = new Vector2(1, 1);
+            //Initial velocity, its direction is used by ship like enemies
+            Vector2 enemyVelocity = new Vector2(1, 1);
 
             // Rolls 0.0 to 99.9 against spawnChance as a percentage, so 0.8 means about a 0.8%
             // chance per frame; any explicit spawn value skips the roll.
@@ -242,11 +242,11 @@ namespace GSS
                     {
                         e = sprite[1];
                         enemyType = 1;
-                        size.Width = 92;
-                        size.Height = 139;
+                        startSprite.Width = 92;
+                        startSprite.Height = 139;
                         scale = 0.65f;
-                        hits = 3;
-                        damage = 2;
+                        spriteCount = 3;
+                        health = 2;
                         enemySpeed = 350 + (additionalSpeed * 2);
 
                         // When forced (spawned near the boss) the given position is kept;
@@ -254,7 +254,7 @@ namespace GSS
                         pos = spawn == 2 ? pos : randomPosition(-100, 100);
 
                         //Ship like enemy position is relative to player position, such that the enemy will aim towards the player
-                        velMulti = -pos + player.playerSprite._position;
+                        enemyVelocity = -pos + player.playerSprite._position;
 
                         spawned = true;
                     }
@@ -266,11 +266,11 @@ namespace GSS
                     {
                         e = sprite[2];
                         enemyType = 2;
-                        size.Width = 190;
-                        size.Height = 154;
+                        startSprite.Width = 190;
+                        startSprite.Height = 154;
                         scale = 0.50f;
-                        hits = 3;
-                        damage = 5;
+                        spriteCount = 3;
+                        health = 5;
                         enemySpeed = 80 + (additionalSpeed);
 
                         pos = randomPosition(-200, 200);
@@ -287,21 +287,21 @@ namespace GSS
 
                     e = sprite[3];
                     enemyType = 3;
-                    size.Width = 338;
-                    size.Height = 215;
+                    startSprite.Width = 338;
+                    startSprite.Height = 215;
                     scale = 1.0f;
-                    hits = 3;
-                    damage = 50;
+                    spriteCount = 3;
+                    health = 50;
                     enemySpeed = 40 + (additionalSpeed);
 
                     pos = randomPosition(-300, 300);
                 }
 
                 // Passing a positive lower and negative upper bound yields a point just inside the
-                // screen edges, used as the initial velocity target.
-                Vector2 Vel = randomPosition(60, -60);
+                // screen edges, used as the enemy's destination.
+                Vector2 destination = randomPosition(60, -60);
 
-                Enemy enemy = new Enemy(e, pos, Vel, damage, enemySpeed, rotateSpeed, velMulti, scale, accelerate, enemyType, player, screenBounds, size, hits);
+                Enemy enemy = new Enemy(e, pos, destination, health, enemySpeed, rotateSpeed, enemyVelocity, scale, accelerate, enemyType, player, screenBounds, startSprite, spriteCount);
 
                 enemies.Add(enemy);
 

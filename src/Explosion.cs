@@ -59,7 +59,7 @@ namespace GSS
         {
             // A new Random is made per explosion; several explosions created in the same tick may
             // get the same seed and so the same sprite index.
-            Random colour = new Random();
+            Random rand = new Random();
             // Any type other than 0, 1 or 2 falls through to sprite 0.
             int spriteNum = 0;
             switch (type)
@@ -68,13 +68,13 @@ namespace GSS
                     // Next's upper bound is exclusive, so type 0 picks one of sprites 0 to 3, type
                     // 1 always sprite 5 and type 2 always sprite 7; the sprite array must hold at
                     // least 8 textures.
-                    spriteNum = colour.Next(0, 4);
+                    spriteNum = rand.Next(0, 4);
                     break;
                 case 1:
-                    spriteNum = colour.Next(5, 6);
+                    spriteNum = rand.Next(5, 6);
                     break;
                 case 2:
-                    spriteNum = colour.Next(7, 8);
+                    spriteNum = rand.Next(7, 8);
                     break;
             }
             Sprite boom = new Sprite(this.sprite[spriteNum], position, Vector2.Zero, size, this.screenBounds, this.startSprite, false);

@@ -138,7 +138,7 @@ namespace GSS
         GamePadState previousGamePadState;
 
         //title safe
-        int x, y;
+        int titleSafeX, titleSafeY;
 
         //has the player got a highscore
         bool highscore = false;
@@ -200,14 +200,14 @@ namespace GSS
         /// <summary>
         /// Insets the playfield by titleSafeArea on the left and top. Width and height shrink by
         /// the same amount, so the area is not centred. Example: 1920 wide with titleSafeArea 0.05
-        /// gives x = 96 and width 1824. A negative value moves the origin off screen.
+        /// gives titleSafeX = 96 and width 1824. A negative value moves the origin off screen.
         /// </summary>
         private void calculateScreenBounds()
         {
-            x = (int)(GraphicsDevice.Viewport.Width * data.titleSafeArea);
-            y = (int)(GraphicsDevice.Viewport.Height * data.titleSafeArea);
+            titleSafeX = (int)(GraphicsDevice.Viewport.Width * data.titleSafeArea);
+            titleSafeY = (int)(GraphicsDevice.Viewport.Height * data.titleSafeArea);
 
-            screenBounds = new Rectangle(x, y, GraphicsDevice.Viewport.Width - x, GraphicsDevice.Viewport.Height - y);
+            screenBounds = new Rectangle(titleSafeX, titleSafeY, GraphicsDevice.Viewport.Width - titleSafeX, GraphicsDevice.Viewport.Height - titleSafeY);
         }
         protected override void LoadContent()
         {
@@ -1581,14 +1581,14 @@ namespace GSS
                 btnTitleSafe.Draw(spriteBatch);
                 
                 //display current ship
-                Vector2 test = new Vector2(btnShipLeft.position.X + btnShipLeft.rectangle.Width + btnShipLeft.rectangle.Width/3, btnShipLeft.position.Y);
+                Vector2 shipPosition = new Vector2(btnShipLeft.position.X + btnShipLeft.rectangle.Width + btnShipLeft.rectangle.Width/3, btnShipLeft.position.Y);
                 
-                spriteBatch.Draw(playerSpriteSheet, new Rectangle((int)test.X, (int)test.Y, (int)(player.ship.Width/StoreData.resolutionScale), (int)(player.ship.Height/StoreData.resolutionScale)), player.ship, Color.White);
+                spriteBatch.Draw(playerSpriteSheet, new Rectangle((int)shipPosition.X, (int)shipPosition.Y, (int)(player.ship.Width/StoreData.resolutionScale), (int)(player.ship.Height/StoreData.resolutionScale)), player.ship, Color.White);
             
                 if (player.getLocked(player.shipType - 1, player.shipColour - 1))
                 {
                     Vector2 length = font.MeasureString(player.getUnlockString());
-                    spriteBatch.Draw(locked, new Rectangle((int)test.X, (int)test.Y, (int)(locked.Width/StoreData.resolutionScale), (int)(locked.Width/StoreData.resolutionScale)), Color.White);
+                    spriteBatch.Draw(locked, new Rectangle((int)shipPosition.X, (int)shipPosition.Y, (int)(locked.Width/StoreData.resolutionScale), (int)(locked.Width/StoreData.resolutionScale)), Color.White);
                     spriteBatch.DrawString(font, player.getUnlockString(), new Vector2(screenBounds.Width / 2 - length.X/2, screenBounds.Height/2 + buttonPos(6) + length.Y * 2), Color.White);
                 }
                 else

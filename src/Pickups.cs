@@ -35,7 +35,7 @@ namespace GSS
         public float activeFor = 5.0f; // How long all pickups are active for
         public float multiplier = 0.9f; // The multiplier of how long each pickup is alive and active for
 
-        int temp; // Temporary variable to store the players ammo
+        int storedAmmo; // The players ammo, given back while freeze is active
         int pointMultiplier = -1; // Required for chaining pickups
         /// <summary>
         /// Compared against rand.Next(0, 1000) / 10, giving 0.0 to 99.9; 0.5 passes for draws 0 to
@@ -46,7 +46,7 @@ namespace GSS
         int maxSpriteHeight = 0;
         public int[] unlockShips = new int[7];   // Amount of pickups received for unlocking ships
 
-        public Pickups(Texture2D[] sprite, Rectangle[] startSprite, Rectangle screenBounds, Player player, int spriteCount, int maxPickups, PointsHandler points, Texture2D[] sprite1)
+        public Pickups(Texture2D[] sprite, Rectangle[] startSprite, Rectangle screenBounds, Player player, int spriteCount, int maxPickups, PointsHandler points, Texture2D[] playerPickupSprite)
         {
             this.screenBounds = screenBounds;
             this.player = player;
@@ -64,7 +64,7 @@ namespace GSS
                 if (sprite[i].Height * 2 > maxSpriteHeight)
                     maxSpriteHeight = sprite[i].Height * 2;
 
-                playerPickups[i] = new Sprite(sprite1[i], Vector2.Zero, Vector2.Zero, 0.8f, screenBounds, startSprite[i], false);
+                playerPickups[i] = new Sprite(playerPickupSprite[i], Vector2.Zero, Vector2.Zero, 0.8f, screenBounds, startSprite[i], false);
                 allPickups[i] = new Sprite(sprite[i], Vector2.Zero, Vector2.Zero, 0.8f, screenBounds, startSprite[i], false);
 
                 for (int x = 1; x < spriteCount; x++)
@@ -118,7 +118,7 @@ namespace GSS
                     allPickups[index]._position = new Vector2(rand.Next(screenBounds.X + maxSpriteWidth, screenBounds.Width - maxSpriteWidth),
                                                               rand.Next(screenBounds.Y + maxSpriteHeight, screenBounds.Height - maxSpriteHeight));
                     // The ammo snapshot lets freeze refund shots taken while it is active.
-                    temp = player.playerAmmo; // Store players ammo.
+                    storedAmmo = player.playerAmmo; // Store players ammo.
                 }
             }           
         }
@@ -128,7 +128,7 @@ namespace GSS
         {
             spawned[index] = true;
             allPickups[index]._position = player.playerSprite._position; // Position is given.
-            temp = player.playerAmmo; // Store players ammo.
+            storedAmmo = player.playerAmmo; // Store players ammo.
         }
 
         // each pickup lasts for a certain amount of time when collected, but certain ships may increase it.
@@ -217,12 +217,12 @@ namespace GSS
                     if (collected[i])
                     {
                         // this is for freeze.
-                        if (player.freeze && player.playerAmmo < temp)
-                            player.playerAmmo = temp; // Give players ammo back.
+                        if (player.freeze && player.playerAmmo < storedAmmo)
+                            player.playerAmmo = storedAmmo; // Give players ammo back.
                         else
                         {
                             checkActiveFor(i);
-                            temp = player.playerAmmo; // Store players ammo.
+                            storedAmmo = player.playerAmmo; // Store players ammo.
                         }
                         
                         activeTimer += (float)gameTime.ElapsedGameTime.TotalSeconds;

@@ -144,13 +144,13 @@ namespace GSS
         {
             string s = "";
             // These defaults remain if data is null or shipColour is out of range for unlockShips.
-            int a = unlockNum;
-            int b = unlockNum * 2;
+            int typeOneLeft = unlockNum;
+            int typeTwoLeft = unlockNum * 2;
             try
             {
-                // Example: unlockNum 25 with 10 collected gives a = 15 and b = 40.
-                a = ((unlockNum - data.unlockShips[(shipColour - 1)]) >= 0) ? (unlockNum - data.unlockShips[(shipColour - 1)]) : 0;
-                b = ((unlockNum * 2) - data.unlockShips[(shipColour - 1)]) >= 0 ? ((unlockNum * 2) - data.unlockShips[(shipColour - 1)]) : 0;
+                // Example: unlockNum 25 with 10 collected leaves 15 and 40.
+                typeOneLeft = ((unlockNum - data.unlockShips[(shipColour - 1)]) >= 0) ? (unlockNum - data.unlockShips[(shipColour - 1)]) : 0;
+                typeTwoLeft = ((unlockNum * 2) - data.unlockShips[(shipColour - 1)]) >= 0 ? ((unlockNum * 2) - data.unlockShips[(shipColour - 1)]) : 0;
             }
             catch (Exception)
             {
@@ -162,22 +162,22 @@ namespace GSS
                     switch (shipColour)
                     {
                         case 2:
-                            s = "COLLECT WAVEY BULLETS x" + a;
+                            s = "COLLECT WAVEY BULLETS x" + typeOneLeft;
                             break;
                         case 3:
-                            s = "COLLECT AMMO x" + a;
+                            s = "COLLECT AMMO x" + typeOneLeft;
                             break;
                         case 4:
-                            s = "COLLECT FAST BULLETS x" + a;
+                            s = "COLLECT FAST BULLETS x" + typeOneLeft;
                             break;
                         case 5:
-                            s = "COLLECT FAST SHOTS x" + a;
+                            s = "COLLECT FAST SHOTS x" + typeOneLeft;
                             break;
                         case 6:
-                            s = "COLLECT PIERCING BULLETS x" + a;
+                            s = "COLLECT PIERCING BULLETS x" + typeOneLeft;
                             break;
                         case 7:
-                            s = "COLLECT BULLET TRAIL x" + a;
+                            s = "COLLECT BULLET TRAIL x" + typeOneLeft;
                             break;
                     }
                     break;
@@ -192,19 +192,19 @@ namespace GSS
                             s = "DEFEAT BOSS(LVL5)";
                             break;
                         case 2:
-                            s += "COLLECT WAVEY BULLETS x" + b;
+                            s += "COLLECT WAVEY BULLETS x" + typeTwoLeft;
                             break;
                         case 3:
-                            s += "COLLECT AMMO x" + b;
+                            s += "COLLECT AMMO x" + typeTwoLeft;
                             break;
                         case 4:
-                            s += "COLLECT FAST BULLETS x" + b;
+                            s += "COLLECT FAST BULLETS x" + typeTwoLeft;
                             break;
                         case 5:
-                            s += "COLLECT FAST SHOTS x" + b;
+                            s += "COLLECT FAST SHOTS x" + typeTwoLeft;
                             break;
                         case 6:
-                            s += "COLLECT PIERCING BULLETS x" + b;
+                            s += "COLLECT PIERCING BULLETS x" + typeTwoLeft;
                             break;
                         case 7:
                             s = "UNLOCK ALL OTHER SHIPS" + " + " + "DEFEAT BOSS(LVL10)";
@@ -480,7 +480,7 @@ namespace GSS
         }
         /// <summary>
         /// Returns spriteObj's new velocity, set from the ship's movement state and scaled by
-        /// direction/num. While the ship is not accelerating and |velocity.X| &lt;= 25, the result
+        /// direction/divisor. While the ship is not accelerating and |velocity.X| &lt;= 25, the result
         /// is simply (notmoving, 0).
         /// </summary>
         public Vector2 getDirection(Sprite spriteObj, int moving, int notmoving)
@@ -488,7 +488,7 @@ namespace GSS
             // By default this divides the opposing velocity by 150. Example: velocity (300,0) with
             // moving 2 while accelerating gives (-2,0) * (300,0) / 150 = (-4,0).
             Vector2 direction = -playerSprite._velocity;
-            int num = 150;
+            int divisor = 150;
             if (playerSprite.isAccelerating)
             {
                 if (playerSprite._velocity.X > 0)
@@ -505,7 +505,7 @@ namespace GSS
                 if (playerSprite._velocity.X <= 25 && playerSprite._velocity.X >= -25)
                 {
                     direction = new Vector2(1, 1);
-                    num = 1;
+                    divisor = 1;
                 }
             }
             else
@@ -514,10 +514,10 @@ namespace GSS
                 if (playerSprite._velocity.X <= 25 && playerSprite._velocity.X >= -25)
                 {
                     direction = new Vector2(1, 1);
-                    num = 1;
+                    divisor = 1;
                 }
             }
-            return spriteObj._velocity * direction / num;
+            return spriteObj._velocity * direction / divisor;
         }
         private void userInput(KeyboardState keyState, MouseState mouseState)
         {
