@@ -84,7 +84,7 @@ namespace GSS
                 Color colour = colours[rand.Next(0, colours.Count())];
                 // Dims the colour to 30 to 79% of full, alpha included, so stars blend more
                 // faintly.
-                colour *= (float)(rand.Next(30, 80) / 100.0f);
+                colour *= rand.Next(30, 80) / 100.0f;
 
                 stars[stars.Count() - 1]._colour = colour;
             }

@@ -313,18 +313,14 @@ namespace GSS
             
             // The instruction buttons use rows 7 to 9, lower on the screen than the menu rows 1 to
             // 5.
-            float instructionPlayPos = buttonPos(7);
-            float instructionMouseControlPos = buttonPos(8);
-            float instructionMainMenuPos = buttonPos(9);
-
             btnInstructionsPlay = new Button(Content.Load<Texture2D>(@"Images\Buttons\play"),
-                screenBounds, new Vector2(117, 56), new Vector2(screenBounds.Width / 2, (float)(screenBounds.Height / 2 + instructionPlayPos)));
+                screenBounds, new Vector2(117, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(7)));
 
             btnInstructionsMouseControl = new Button(thumbstickControlsButtonDesign,
-                screenBounds, new Vector2(thumbstickControlsButtonDesign.Width, thumbstickControlsButtonDesign.Height), new Vector2(screenBounds.Width / 2, (float)(screenBounds.Height / 2 + instructionMouseControlPos)));
+                screenBounds, new Vector2(thumbstickControlsButtonDesign.Width, thumbstickControlsButtonDesign.Height), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(8)));
 
             btnInstructionsMainMenu = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnmainmenu"),
-                screenBounds, new Vector2(240, 56), new Vector2(screenBounds.Width / 2, (float)(screenBounds.Height / 2 + instructionMainMenuPos)));
+                screenBounds, new Vector2(240, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(9)));
 
             //Desktop Font
 
@@ -1300,7 +1296,7 @@ namespace GSS
 
                     // The level rises on the frame totalTime has just wrapped, so the window is
                     // this frame's step: it is hit exactly once per wrap at any frame rate.
-                    double totalTimeRange = (float)gameTime.ElapsedGameTime.TotalSeconds;
+                    float totalTimeRange = (float)gameTime.ElapsedGameTime.TotalSeconds;
                     
                     if (totalTime <= totalTimeRange)
                     {
@@ -1607,9 +1603,7 @@ namespace GSS
                 else
                     mouseString = "OFF";
 
-                string exampleText = "STRING";
-
-                Vector2 textHeight = font.MeasureString(exampleText);
+                Vector2 textHeight = font.MeasureString("STRING");
 
                 spriteBatch.DrawString(font, creatorString, textPosition, Color.White);
                 spriteBatch.DrawString(font, artistTextString, new Vector2(textPosition.X, textPosition.Y + textHeight.Y), Color.White);

@@ -353,11 +353,10 @@ namespace GSS
                         minShotTimer = 0.15F;
                         foreach (Sprite sprite in playerShots.bullets)
                         {
-                            Sprite playerProjectile = sprite;
-                            playerProjectile._rotation = playerSprite._rotation;
+                            sprite._rotation = playerSprite._rotation;
                             // Bullets already in flight take the ship's heading and a speed equal
                             // to shot speed plus movement speed, scaled by resolution.
-                            playerProjectile._velocity = playerProjectile.directionalVelocity * ((shotSpeed + playerSpeed) / StoreData.resolutionScale);
+                            sprite._velocity = sprite.directionalVelocity * ((shotSpeed + playerSpeed) / StoreData.resolutionScale);
                         }
                         activePickup = "FOLLOW BULLETS";
                         break;
@@ -370,11 +369,10 @@ namespace GSS
                             minShotTimer = 0.15F;
                         foreach (Sprite sprite in playerShots.bullets)
                         {
-                            Sprite playerProjectile = sprite;
                             // About 30% of live bullets get a new rotation. rand.Next(-3, 3)
                             // returns -3 to 2, because the upper bound is excluded.
-                            playerProjectile._rotation = (rand.Next(0, 1000) / 10.0F) <= 30.0F ? rand.Next(-3, 3) : playerProjectile._rotation;
-                            playerProjectile._velocity = playerProjectile.directionalVelocity * (shotSpeed);
+                            sprite._rotation = (rand.Next(0, 1000) / 10.0F) <= 30.0F ? rand.Next(-3, 3) : sprite._rotation;
+                            sprite._velocity = sprite.directionalVelocity * (shotSpeed);
                         }
                         activePickup = "WAVEY BULLETS";
                         break;
@@ -418,9 +416,8 @@ namespace GSS
                             minShotTimer = 0.05F;
                         foreach (Sprite sprite in playerShots.bullets)
                         {
-                            Sprite playerProjectile = sprite;
                             // Reverses every bullet already in flight.
-                            playerProjectile._velocity *= -1;
+                            sprite._velocity *= -1;
                         }
                         activePickup = "BULLET TRAIL";
                         break;

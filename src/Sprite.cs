@@ -184,10 +184,9 @@ namespace GSS
         /// </summary>
         public bool PerPixel(Matrix transformB, int widthB, int heightB, Color[,] dataB, Rectangle rect)
         {
-            int stepX = 1;
             // Only every second pixel on each axis is tested, about a quarter of the reads, so
             // overlaps one pixel wide can be missed.
-            stepX = 2;
+            int stepX = 2;
             
             // Build a matrix that transforms from the local coordinate system of SpriteA to that of SpriteB.
             Matrix transform = spriteTransform * Matrix.Invert(transformB);
