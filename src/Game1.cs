@@ -247,80 +247,80 @@ namespace GSS
             // Button sizes are given in design pixels. Positions are centre-relative, so Start and
             // Full Game share row 5.
             btnStart = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnstart"),
-                screenBounds, new Vector2(286, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(5)));
+                screenBounds, new Vector2(286, buttonHeight), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(5)));
 
             btnFullGame = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnfullgame"),
-                screenBounds, new Vector2(235, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(5)));
+                screenBounds, new Vector2(235, buttonHeight), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(5)));
 
             // The title-safe button sits at the bare initial offset, one row above buttonPos(1).
             btnTitleSafe = new Button(Content.Load<Texture2D>(@"Images\Buttons\btntitlesafe"),
-                screenBounds, new Vector2(333, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + initial/StoreData.resolutionScale));
+                screenBounds, new Vector2(333, buttonHeight), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + initial/StoreData.resolutionScale));
 
             btnPlay = new Button(Content.Load<Texture2D>(@"Images\Buttons\play"),
-                screenBounds, new Vector2(117, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(1)));
+                screenBounds, new Vector2(117, buttonHeight), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(1)));
 
             btnOptions = new Button(Content.Load<Texture2D>(@"Images\Buttons\options"),
-                screenBounds, new Vector2(188, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(2)));
+                screenBounds, new Vector2(188, buttonHeight), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(2)));
 
             btnInstructions = new Button(Content.Load<Texture2D>(@"Images\Buttons\btninstructions"),
-                screenBounds, new Vector2(298, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(3)));
+                screenBounds, new Vector2(298, buttonHeight), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(3)));
 
             btnExit = new Button(Content.Load<Texture2D>(@"Images\Buttons\exit"),
-                screenBounds, new Vector2(102, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(4)));
+                screenBounds, new Vector2(102, buttonHeight), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(4)));
 
             btnContinue = new Button(Content.Load<Texture2D>(@"Images\Buttons\continue"),
-                screenBounds, new Vector2(207, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(2)));
+                screenBounds, new Vector2(207, buttonHeight), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(2)));
 
             btnMainMenu = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnmainmenu"),
-                screenBounds, new Vector2(240, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(3)));
+                screenBounds, new Vector2(240, buttonHeight), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(3)));
 
             btnMouseControl = new Button(thumbstickControlsButtonDesign,
                 screenBounds, new Vector2(thumbstickControlsButtonDesign.Width, thumbstickControlsButtonDesign.Height), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(1)));
 
             btnMusic = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnmusic"),
-                screenBounds, new Vector2(141, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(2)));
+                screenBounds, new Vector2(141, buttonHeight), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(2)));
 
             btnEffects = new Button(Content.Load<Texture2D>(@"Images\Buttons\btneffects"),
-                screenBounds, new Vector2(190, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(3)));
+                screenBounds, new Vector2(190, buttonHeight), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(3)));
 
             btnClear = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnclear"),
-                screenBounds, new Vector2(377, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(4)));
+                screenBounds, new Vector2(377, buttonHeight), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(4)));
 
             btnOptionsMainMenu = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnmainmenu"),
-                screenBounds, new Vector2(240, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(5)));
+                screenBounds, new Vector2(240, buttonHeight), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(5)));
 
             // The ship arrows sit 64 design pixels either side of centre on row 6. The current
             // ship image is drawn between them.
             btnShipLeft = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnarrowleft"),
-                screenBounds, new Vector2(56, 56), new Vector2(screenBounds.Width /2 - 64/StoreData.resolutionScale , screenBounds.Height / 2 + buttonPos(6)));
+                screenBounds, new Vector2(buttonHeight, buttonHeight), new Vector2(screenBounds.Width /2 - 64/StoreData.resolutionScale , screenBounds.Height / 2 + buttonPos(6)));
 
             btnShipRight = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnarrowright"),
-                screenBounds, new Vector2(56, 56), new Vector2(screenBounds.Width / 2 + 64 / StoreData.resolutionScale, screenBounds.Height / 2 + buttonPos(6)));
+                screenBounds, new Vector2(buttonHeight, buttonHeight), new Vector2(screenBounds.Width / 2 + 64 / StoreData.resolutionScale, screenBounds.Height / 2 + buttonPos(6)));
 
-            // Each volume arrow is placed half the label width plus one arrow width (56) beside
-            // the label's centre; the label's size is already scaled, so only the 56 is.
+            // Each volume arrow is placed half the label width plus one arrow width (buttonHeight)
+            // beside the label's centre; the label's size is already scaled, so only buttonHeight is.
             btnMusicLeft = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnarrowleft"),
-                screenBounds, new Vector2(56, 56), new Vector2(screenBounds.Width / 2 - (btnMusic.size.X/2 + 56 / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(2)));
+                screenBounds, new Vector2(buttonHeight, buttonHeight), new Vector2(screenBounds.Width / 2 - (btnMusic.size.X/2 + buttonHeight / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(2)));
 
             btnMusicRight = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnarrowright"),
-                screenBounds, new Vector2(56, 56), new Vector2(screenBounds.Width / 2 + (btnMusic.size.X/2 + 56 / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(2)));
+                screenBounds, new Vector2(buttonHeight, buttonHeight), new Vector2(screenBounds.Width / 2 + (btnMusic.size.X/2 + buttonHeight / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(2)));
 
             btnEffectsLeft = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnarrowleft"),
-                screenBounds, new Vector2(56, 56), new Vector2(screenBounds.Width / 2 - (btnEffects.size.X/2 + 56 / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(3)));
+                screenBounds, new Vector2(buttonHeight, buttonHeight), new Vector2(screenBounds.Width / 2 - (btnEffects.size.X/2 + buttonHeight / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(3)));
 
             btnEffectsRight = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnarrowright"),
-                screenBounds, new Vector2(56, 56), new Vector2(screenBounds.Width / 2 + (btnEffects.size.X/2 + 56 / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(3)));
+                screenBounds, new Vector2(buttonHeight, buttonHeight), new Vector2(screenBounds.Width / 2 + (btnEffects.size.X/2 + buttonHeight / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(3)));
             
             // The instruction buttons use rows 7 to 9, lower on the screen than the menu rows 1 to
             // 5.
             btnInstructionsPlay = new Button(Content.Load<Texture2D>(@"Images\Buttons\play"),
-                screenBounds, new Vector2(117, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(7)));
+                screenBounds, new Vector2(117, buttonHeight), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(7)));
 
             btnInstructionsMouseControl = new Button(thumbstickControlsButtonDesign,
                 screenBounds, new Vector2(thumbstickControlsButtonDesign.Width, thumbstickControlsButtonDesign.Height), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(8)));
 
             btnInstructionsMainMenu = new Button(Content.Load<Texture2D>(@"Images\Buttons\btnmainmenu"),
-                screenBounds, new Vector2(240, 56), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(9)));
+                screenBounds, new Vector2(240, buttonHeight), new Vector2(screenBounds.Width / 2, screenBounds.Height / 2 + buttonPos(9)));
 
             //Desktop Font
 
@@ -515,14 +515,14 @@ namespace GSS
 
             btnShipRight.updateScreenBounds(screenBounds, new Vector2(screenBounds.Width / 2 + 64 / StoreData.resolutionScale, screenBounds.Height / 2 + buttonPos(6)));
 
-            // Only the 56 is scaled here, as in LoadContent: the label's size already is.
-            btnMusicLeft.updateScreenBounds(screenBounds, new Vector2(screenBounds.Width / 2 - (btnMusic.size.X / 2 + 56 / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(2)));
+            // Only buttonHeight is scaled here, as in LoadContent: the label's size already is.
+            btnMusicLeft.updateScreenBounds(screenBounds, new Vector2(screenBounds.Width / 2 - (btnMusic.size.X / 2 + buttonHeight / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(2)));
 
-            btnMusicRight.updateScreenBounds(screenBounds, new Vector2(screenBounds.Width / 2 + (btnMusic.size.X / 2 + 56 / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(2)));
+            btnMusicRight.updateScreenBounds(screenBounds, new Vector2(screenBounds.Width / 2 + (btnMusic.size.X / 2 + buttonHeight / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(2)));
 
-            btnEffectsLeft.updateScreenBounds(screenBounds, new Vector2(screenBounds.Width / 2 - (btnEffects.size.X / 2 + 56 / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(3)));
+            btnEffectsLeft.updateScreenBounds(screenBounds, new Vector2(screenBounds.Width / 2 - (btnEffects.size.X / 2 + buttonHeight / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(3)));
 
-            btnEffectsRight.updateScreenBounds(screenBounds, new Vector2(screenBounds.Width / 2 + (btnEffects.size.X / 2 + 56 / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(3)));
+            btnEffectsRight.updateScreenBounds(screenBounds, new Vector2(screenBounds.Width / 2 + (btnEffects.size.X / 2 + buttonHeight / StoreData.resolutionScale), screenBounds.Height / 2 + buttonPos(3)));
 
             textPosition = new Vector2(screenBounds.X + 10, screenBounds.Y + 10);
         }
